@@ -1,0 +1,183 @@
+using System;
+using System.Security.Cryptography;
+using Microsoft.Exchange.Data;
+using Microsoft.Exchange.Data.Common;
+using Microsoft.Exchange.Data.Mime;
+using Microsoft.Exchange.Data.Mime.Decoders;
+using Microsoft.Exchange.Data.Transport;
+using Microsoft.Exchange.Data.Transport.Email;
+using Microsoft.Exchange.Data.Transport.Routing;
+using System.Runtime.InteropServices;
+using TransportAgent;
+
+namespace TransportAgent
+{
+    public class CMessageObject : IDisposable
+    {
+        protected UInt32 ThreadId;
+        protected UInt32 MessageId;
+        unsafe protected sbyte* InputMSXFilePath;
+        unsafe protected sbyte* OutputMSXFilePath;
+        unsafe protected MailFileInfo *lpMSXFileObj;
+        protected Microsoft.Exchange.Data.Mime.MimePart rfTextBodyMimePart;
+        protected Microsoft.Exchange.Data.Mime.MimePart rfHtmlBodyMimePart;
+        public MailItem rfMyMailItem;
+
+        private void CleanupHelper()
+        {
+            Cleanup();
+        }
+        unsafe private void Cleanup() {
+            sbyte * tmpPtr1 = InputMSXFilePath;
+            // Each pointer is set to null right after it is freed, so a second Cleanup call (from
+            // Dispose and then a finalizer path) skips it rather than freeing it twice.
+            if (tmpPtr1 != null) { globals.delete((void*)(tmpPtr1));InputMSXFilePath = null;}
+            tmpPtr1 = OutputMSXFilePath;
+            if (tmpPtr1 != null) { globals.delete((void*)(tmpPtr1));OutputMSXFilePath = null;}
+            MailFileInfo * tmpPtr2 = lpMSXFileObj;
+            // The mail file object is closed before its memory is released, because closing needs
+            // the record to still be valid.
+            if (tmpPtr2 != null) { MailFileInfo* p = tmpPtr2; globals.CloseMailFileObject((MailFileInfo *)p); globals.delete((void*)(p)); lpMSXFileObj = null;}
+            rfTextBodyMimePart = null;
+            rfHtmlBodyMimePart = null;
+        }
+        /// <summary>
+        /// Two-call size protocol: with a null buffer the method only returns the subject length
+        /// plus one for the terminator. A subject of 12 characters returns 13, so the caller
+        /// allocates 13 bytes and calls again.
+        /// </summary>
+        unsafe public int GetSubject(sbyte* lpSubject,int Size) {
+            int i = this.rfMyMailItem.Message.Subject.Length;
+            if(lpSubject == null) 
+                return i + 1; 
+            IntPtr lhs = System.Runtime.InteropServices.Marshal.StringToHGlobalAnsi(this.rfMyMailItem.Message.Subject);
+            // The count includes the terminating null written by StringToHGlobalAnsi, so the copy
+            // carries the terminator along with the characters.
+            int j = i + 1;
+            // Size bounds the destination, and j is the number of source bytes to copy. The return
+            // value is j, not the number of bytes actually written.
+            globals.strncpy_s(lpSubject,(uint)(Size),(sbyte*)(void *)(lhs.ToPointer()),(uint)(j));
+            // The ANSI copy is allocated on the unmanaged heap and is never collected, so it must
+            // be freed here once copied.
+            System.Runtime.InteropServices.Marshal.FreeHGlobal(lhs);
+            return j;
+        }
+
+        #region IDisposable Members
+
+        public void Dispose()
+        {
+            this.Dispose(true);
+            GC.SuppressFinalize(this);
+        }
+        
+        protected virtual void Dispose([MarshalAs(UnmanagedType.U1)] bool disposing)
+        {
+            if (disposing)
+            {
+                CleanupHelper();
+            }
+            else
+            {
+                CleanupHelper();
+            }
+        }
+        #endregion
+    }
+    
+    public class CWrapperVirusScanner : IDisposable
+    { 
+        unsafe protected CVirusScanner* pVS;
+        protected CMessageObject rfMes;
+
+        unsafe public CWrapperVirusScanner() 
+          { pVS = null; rfMes = null; }
+        private void CleanupHelper()
+        {
+            Cleanup();
+        }
+        unsafe private void Cleanup()
+        {
+            CVirusScanner * tmpPtr1 = pVS;
+            // The scanner record is cleaned up before its memory is deleted. The same
+            // null-after-free rule makes repeated disposal a no-op.
+            if (tmpPtr1 != null) { CVirusScanner * p = tmpPtr1; globals.CleanupVSRecord((CVirusScanner *)p); globals.delete((void*)(p));  pVS = null;}
+            CMessageObject tmpPtr2 = rfMes;
+            // The wrapper owns the message object and disposes it along with the scanner.
+            if (tmpPtr2 != null) { CMessageObject p = tmpPtr2; ((IDisposable)p).Dispose(); rfMes = null;}
+        }
+        #region IDisposable Members
+
+        public void Dispose()
+        {
+            this.Dispose(true);
+            GC.SuppressFinalize(this);
+        }
+
+        protected virtual void Dispose([MarshalAs(UnmanagedType.U1)] bool disposing)
+        {
+            if (disposing)
+            {
+                CleanupHelper();
+            }
+            else
+            {
+                CleanupHelper();
+            }
+        }
+        #endregion
+    }
+
+    // This is the actual routing agent
+    public partial class MWTransportAgent : RoutingAgent, IDisposable
+    {
+        #region IDisposable Members
+
+        protected virtual void Dispose([MarshalAs(UnmanagedType.U1)] bool disposing)
+        {
+            if (disposing)
+            {
+                CleanupHelper();
+            }
+            else
+            {
+                Cleanup();
+            }
+        }
+
+        public override sealed void Dispose()
+        {
+            this.Dispose(true);
+            GC.SuppressFinalize(this);
+        }
+
+        #endregion
+    }
+
+    public partial class MWTransportAgentFactory : RoutingAgentFactory, IDisposable
+    {
+        #region IDisposable Members
+        private void CleanupHelper()
+        {
+            Cleanup();
+        }
+
+        protected virtual void Dispose([MarshalAs(UnmanagedType.U1)] bool disposing)
+        {
+            if (disposing)
+            {
+                CleanupHelper();
+            }
+            else
+            {
+                Cleanup();
+            }
+        }
+        public override sealed void Dispose()
+        {
+            this.Dispose(true);
+            GC.SuppressFinalize(this);
+        }
+        #endregion
+    }
+} //The namespace the agents are created in
