@@ -36,5 +36,22 @@ namespace Brametro
             nCount = 0;
             return 1;
         }
+
+        /// <summary>
+        /// Appends a node at the tail, so the list keeps the order the attachments were added in.
+        /// </summary>
+        public int Add(string fileName, string orgFileName)
+        {
+            AttNode pNode = new AttNode();
+            pNode.szFileName = fileName;
+            pNode.szOrgFileName = orgFileName;
+            if (pTail == null)
+                pHead = pNode;
+            else
+                pTail.pNext = pNode;
+            pTail = pNode;
+            nCount++;
+            return 1;
+        }
     }
 }

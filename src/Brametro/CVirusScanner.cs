@@ -8,13 +8,13 @@ namespace Brametro
         public IntPtr pSubject;
         public TransportAgent.CMessageObject pMailObj;
 
-        public void GetSubject()
+        unsafe public void GetSubject()
         {
             // Calling with a zero-length buffer yields the subject length. The extra byte leaves
             // room for a terminator.
-            int length = pMailObj.GetSubject(0, 0) + 1;
+            int length = pMailObj.GetSubject(null, 0) + 1;
             pSubject = Marshal.AllocHGlobal(length);
-            pMailObj.GetSubject(pSubject.ToInt32(), length);
+            pMailObj.GetSubject((sbyte*)pSubject, length);
             Marshal.FreeHGlobal(pSubject);
             pSubject = IntPtr.Zero;
         }

@@ -1,14 +1,13 @@
 using System;
 using System.Security.Cryptography;
 using Microsoft.Exchange.Data;
-using Microsoft.Exchange.Data.Common;
 using Microsoft.Exchange.Data.Mime;
-using Microsoft.Exchange.Data.Mime.Decoders;
 using Microsoft.Exchange.Data.Transport;
 using Microsoft.Exchange.Data.Transport.Email;
 using Microsoft.Exchange.Data.Transport.Routing;
 using System.Runtime.InteropServices;
 using TransportAgent;
+using Brametro;
 
 namespace TransportAgent
 {
@@ -18,7 +17,7 @@ namespace TransportAgent
         protected UInt32 MessageId;
         unsafe protected sbyte* InputMSXFilePath;
         unsafe protected sbyte* OutputMSXFilePath;
-        unsafe protected MailFileInfo *lpMSXFileObj;
+        private protected MailFileInfo lpMSXFileObj;
         protected Microsoft.Exchange.Data.Mime.MimePart rfTextBodyMimePart;
         protected Microsoft.Exchange.Data.Mime.MimePart rfHtmlBodyMimePart;
         public MailItem rfMyMailItem;
@@ -34,10 +33,9 @@ namespace TransportAgent
             if (tmpPtr1 != null) { globals.delete((void*)(tmpPtr1));InputMSXFilePath = null;}
             tmpPtr1 = OutputMSXFilePath;
             if (tmpPtr1 != null) { globals.delete((void*)(tmpPtr1));OutputMSXFilePath = null;}
-            MailFileInfo * tmpPtr2 = lpMSXFileObj;
-            // The mail file object is closed before its memory is released, because closing needs
-            // the record to still be valid.
-            if (tmpPtr2 != null) { MailFileInfo* p = tmpPtr2; globals.CloseMailFileObject((MailFileInfo *)p); globals.delete((void*)(p)); lpMSXFileObj = null;}
+            MailFileInfo tmpPtr2 = lpMSXFileObj;
+            // The mail file object is closed before it is dropped.
+            if (tmpPtr2 != null) { MailFileInfo p = tmpPtr2; globals.CloseMailFileObject(p); lpMSXFileObj = null;}
             rfTextBodyMimePart = null;
             rfHtmlBodyMimePart = null;
         }
@@ -61,6 +59,27 @@ namespace TransportAgent
             // be freed here once copied.
             System.Runtime.InteropServices.Marshal.FreeHGlobal(lhs);
             return j;
+        }
+        /// <summary>
+        /// Walks the message's MIME tree and keeps the first text/plain and the first text/html
+        /// part. Returns 1 when either was found, else 0.
+        /// </summary>
+        public int GetBodyOfTheMessage() {
+            rfTextBodyMimePart = null;
+            rfHtmlBodyMimePart = null;
+            void Walk(MimeNode node) {
+                for (; node != null; node = node.NextSibling) {
+                    if (node is MimePart part) {
+                        if (rfTextBodyMimePart == null && string.Equals(part.ContentType, "text/plain", StringComparison.OrdinalIgnoreCase))
+                            rfTextBodyMimePart = part;
+                        if (rfHtmlBodyMimePart == null && string.Equals(part.ContentType, "text/html", StringComparison.OrdinalIgnoreCase))
+                            rfHtmlBodyMimePart = part;
+                    }
+                    Walk(node.FirstChild);
+                }
+            }
+            Walk(this.rfMyMailItem.Message.RootPart);
+            return (rfTextBodyMimePart != null || rfHtmlBodyMimePart != null) ? 1 : 0;
         }
 
         #region IDisposable Members
@@ -87,21 +106,34 @@ namespace TransportAgent
     
     public class CWrapperVirusScanner : IDisposable
     { 
-        unsafe protected CVirusScanner* pVS;
+        private protected CVirusScanner pVS;
         protected CMessageObject rfMes;
 
         unsafe public CWrapperVirusScanner() 
           { pVS = null; rfMes = null; }
+        /// <summary>
+        /// Puts a message object over the mail item and a scanner on it, then reads the subject
+        /// and the body. Dispose releases both.
+        /// </summary>
+        public void ScanMessage(MailItem mailItem)
+        {
+            rfMes = new CMessageObject();
+            rfMes.rfMyMailItem = mailItem;
+            pVS = new CVirusScanner();
+            pVS.pMailObj = rfMes;
+            pVS.GetSubject();
+            pVS.GetBody();
+        }
         private void CleanupHelper()
         {
             Cleanup();
         }
         unsafe private void Cleanup()
         {
-            CVirusScanner * tmpPtr1 = pVS;
-            // The scanner record is cleaned up before its memory is deleted. The same
-            // null-after-free rule makes repeated disposal a no-op.
-            if (tmpPtr1 != null) { CVirusScanner * p = tmpPtr1; globals.CleanupVSRecord((CVirusScanner *)p); globals.delete((void*)(p));  pVS = null;}
+            CVirusScanner tmpPtr1 = pVS;
+            // The scanner record is cleaned up before it is dropped. The same null-after-free rule
+            // makes repeated disposal a no-op.
+            if (tmpPtr1 != null) { CVirusScanner p = tmpPtr1; globals.CleanupVSRecord(p); pVS = null;}
             CMessageObject tmpPtr2 = rfMes;
             // The wrapper owns the message object and disposes it along with the scanner.
             if (tmpPtr2 != null) { CMessageObject p = tmpPtr2; ((IDisposable)p).Dispose(); rfMes = null;}
