@@ -18,8 +18,8 @@ namespace TransportAgent
         unsafe protected sbyte* InputMSXFilePath;
         unsafe protected sbyte* OutputMSXFilePath;
         private protected MailFileInfo lpMSXFileObj;
-        protected Microsoft.Exchange.Data.Mime.MimePart rfTextBodyMimePart;
-        protected Microsoft.Exchange.Data.Mime.MimePart rfHtmlBodyMimePart;
+        protected MimePart rfTextBodyMimePart;
+        protected MimePart rfHtmlBodyMimePart;
         public MailItem rfMyMailItem;
 
         private void CleanupHelper()
@@ -30,9 +30,9 @@ namespace TransportAgent
             sbyte * tmpPtr1 = InputMSXFilePath;
             // Each pointer is set to null right after it is freed, so a second Cleanup call (from
             // Dispose and then a finalizer path) skips it rather than freeing it twice.
-            if (tmpPtr1 != null) { globals.delete((void*)(tmpPtr1));InputMSXFilePath = null;}
+            if (tmpPtr1 != null) { globals.delete(tmpPtr1);InputMSXFilePath = null;}
             tmpPtr1 = OutputMSXFilePath;
-            if (tmpPtr1 != null) { globals.delete((void*)(tmpPtr1));OutputMSXFilePath = null;}
+            if (tmpPtr1 != null) { globals.delete(tmpPtr1);OutputMSXFilePath = null;}
             MailFileInfo tmpPtr2 = lpMSXFileObj;
             // The mail file object is closed before it is dropped.
             if (tmpPtr2 != null) { MailFileInfo p = tmpPtr2; globals.CloseMailFileObject(p); lpMSXFileObj = null;}
@@ -48,16 +48,16 @@ namespace TransportAgent
             int i = this.rfMyMailItem.Message.Subject.Length;
             if(lpSubject == null) 
                 return i + 1; 
-            IntPtr lhs = System.Runtime.InteropServices.Marshal.StringToHGlobalAnsi(this.rfMyMailItem.Message.Subject);
+            IntPtr lhs = Marshal.StringToHGlobalAnsi(this.rfMyMailItem.Message.Subject);
             // The count includes the terminating null written by StringToHGlobalAnsi, so the copy
             // carries the terminator along with the characters.
             int j = i + 1;
             // Size bounds the destination, and j is the number of source bytes to copy. The return
             // value is j, not the number of bytes actually written.
-            globals.strncpy_s(lpSubject,(uint)(Size),(sbyte*)(void *)(lhs.ToPointer()),(uint)(j));
+            globals.strncpy_s(lpSubject,(uint)Size,(sbyte*)lhs.ToPointer(),(uint)j);
             // The ANSI copy is allocated on the unmanaged heap and is never collected, so it must
             // be freed here once copied.
-            System.Runtime.InteropServices.Marshal.FreeHGlobal(lhs);
+            Marshal.FreeHGlobal(lhs);
             return j;
         }
         /// <summary>
@@ -90,7 +90,7 @@ namespace TransportAgent
             GC.SuppressFinalize(this);
         }
         
-        protected virtual void Dispose([MarshalAs(UnmanagedType.U1)] bool disposing)
+        protected virtual void Dispose(bool disposing)
         {
             if (disposing)
             {
@@ -109,7 +109,7 @@ namespace TransportAgent
         private protected CVirusScanner pVS;
         protected CMessageObject rfMes;
 
-        unsafe public CWrapperVirusScanner() 
+        public CWrapperVirusScanner() 
           { pVS = null; rfMes = null; }
         /// <summary>
         /// Puts a message object over the mail item and a scanner on it, then reads the subject
@@ -128,7 +128,7 @@ namespace TransportAgent
         {
             Cleanup();
         }
-        unsafe private void Cleanup()
+        private void Cleanup()
         {
             CVirusScanner tmpPtr1 = pVS;
             // The scanner record is cleaned up before it is dropped. The same null-after-free rule
@@ -136,7 +136,7 @@ namespace TransportAgent
             if (tmpPtr1 != null) { CVirusScanner p = tmpPtr1; globals.CleanupVSRecord(p); pVS = null;}
             CMessageObject tmpPtr2 = rfMes;
             // The wrapper owns the message object and disposes it along with the scanner.
-            if (tmpPtr2 != null) { CMessageObject p = tmpPtr2; ((IDisposable)p).Dispose(); rfMes = null;}
+            if (tmpPtr2 != null) { CMessageObject p = tmpPtr2; p.Dispose(); rfMes = null;}
         }
         #region IDisposable Members
 
@@ -146,7 +146,7 @@ namespace TransportAgent
             GC.SuppressFinalize(this);
         }
 
-        protected virtual void Dispose([MarshalAs(UnmanagedType.U1)] bool disposing)
+        protected virtual void Dispose(bool disposing)
         {
             if (disposing)
             {
@@ -165,7 +165,7 @@ namespace TransportAgent
     {
         #region IDisposable Members
 
-        protected virtual void Dispose([MarshalAs(UnmanagedType.U1)] bool disposing)
+        protected virtual void Dispose(bool disposing)
         {
             if (disposing)
             {
@@ -194,7 +194,7 @@ namespace TransportAgent
             Cleanup();
         }
 
-        protected virtual void Dispose([MarshalAs(UnmanagedType.U1)] bool disposing)
+        protected virtual void Dispose(bool disposing)
         {
             if (disposing)
             {
