@@ -45,20 +45,20 @@ namespace TransportAgent
         /// allocates 13 bytes and calls again.
         /// </summary>
         unsafe public int GetSubject(sbyte* lpSubject,int Size) {
-            int i = this.rfMyMailItem.Message.Subject.Length;
+            int length = this.rfMyMailItem.Message.Subject.Length;
             if(lpSubject == null) 
-                return i + 1; 
-            IntPtr lhs = Marshal.StringToHGlobalAnsi(this.rfMyMailItem.Message.Subject);
+                return length + 1; 
+            IntPtr ansiSubject = Marshal.StringToHGlobalAnsi(this.rfMyMailItem.Message.Subject);
             // The count includes the terminating null written by StringToHGlobalAnsi, so the copy
             // carries the terminator along with the characters.
-            int j = i + 1;
-            // Size bounds the destination, and j is the number of source bytes to copy. The return
-            // value is j, not the number of bytes actually written.
-            globals.strncpy_s(lpSubject,(uint)Size,(sbyte*)lhs.ToPointer(),(uint)j);
+            int count = length + 1;
+            // Size bounds the destination, and count is the number of source bytes to copy. The
+            // return value is count, not the number of bytes actually written.
+            globals.strncpy_s(lpSubject,(uint)Size,(sbyte*)ansiSubject.ToPointer(),(uint)count);
             // The ANSI copy is allocated on the unmanaged heap and is never collected, so it must
             // be freed here once copied.
-            Marshal.FreeHGlobal(lhs);
-            return j;
+            Marshal.FreeHGlobal(ansiSubject);
+            return count;
         }
         /// <summary>
         /// Walks the message's MIME tree and keeps the first text/plain and the first text/html
