@@ -1,12 +1,10 @@
 using System;
-using System.Security.Cryptography;
 using Microsoft.Exchange.Data;
 using Microsoft.Exchange.Data.Mime;
 using Microsoft.Exchange.Data.Transport;
 using Microsoft.Exchange.Data.Transport.Email;
 using Microsoft.Exchange.Data.Transport.Routing;
 using System.Runtime.InteropServices;
-using TransportAgent;
 using Brametro;
 
 namespace TransportAgent
